@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using WelreNex.Gov.Cssz;
+
+namespace WelreNex.Government.Sender.Cssz
+{
+    internal class CsszSubmitRunner : IApplicationRunner
+    {
+        private readonly CsszSubmitApplicationConfiguration m_configuration;
+
+        public CsszSubmitRunner(CsszSubmitApplicationConfiguration configuration)
+        {
+            m_configuration = configuration;
+        }
+
+        public IEnumerable<string> CheckConfiguration()
+        {
+            var errors = new List<string>();
+
+            var validator = new CsszRequestValidator();
+            var questionMarks = validator.ValidateSubmitRequest(m_configuration.SubmitRequest);
+            foreach (var questionMark in questionMarks.Keys)
+            {
+                errors.Add($"{questionMark}: {questionMarks[questionMark]}");
+            }
+
+            return errors;
+        }
+
+        public IEnumerable<OutputFileInfo> Run()
+        {
+            var service = new CsszService(m_configuration.IsTestEnvironment);
+            var response = service.SendSubmit(m_configuration.SubmitRequest);
+
+            return CsszOutputFilesContentBuilder.Build(response, "CsszSubmitResult", m_configuration.OutputFileName);
+        }
+    }
+}
