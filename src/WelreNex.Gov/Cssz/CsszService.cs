@@ -105,6 +105,7 @@ namespace WelreNex.Gov.Cssz
       else if (document != null)
       {
         response.InternalState = CsszState.OK;
+        document.Attributes().Where(attribute => attribute.IsNamespaceDeclaration && attribute.Value.Length == 0).Remove();
         response.XmlDocument = "<?xml version=\"1.0\" encoding=\"windows-1250\"?>" + Environment.NewLine + document;
         response.StateDetailShort = response.StateDetailFull = "Podání bylo zpracováno, potvrzení je v souboru XML.";
       }
