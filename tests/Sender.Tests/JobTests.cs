@@ -125,7 +125,7 @@ namespace Sender.Tests
       Assert.Equal("PRIJATO", state["State"]);
       Assert.Equal(submit["GatewayTimestamp"], state["GatewayTimestamp"]);
 
-      var wrongPassword = Run("epostatewrong", $"[EpoState]\r\nNumber={submit["Number"]}\r\nPassword=x\r\n");
+      var wrongPassword = Run("epostatewrong", $"[EpoState]\r\nNumber={submit["Number"]}\r\nPassword={submit["Password"]}=0\r\n");
       Assert.Equal("CHYBA", wrongPassword["State"]);
       Assert.Contains("neexistuje", Read("ST_SHORT.MSG"));
 

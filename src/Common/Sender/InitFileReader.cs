@@ -39,7 +39,7 @@ namespace WelreNex.Government.Sender
         if (string.IsNullOrEmpty(keyValueString))
           continue;
 
-        string[] temp = keyValueString.Split('=');
+        string[] temp = keyValueString.Split(new[] { '=' }, 2);
         sectionValues.Add(temp[0], temp[1]);
       }
 
