@@ -39,8 +39,8 @@ namespace WelreNex.Government.Sender
         if (string.IsNullOrEmpty(keyValueString))
           continue;
 
-        string[] temp = keyValueString.Split(new[] { '=' }, 2);
-        sectionValues.Add(temp[0], temp[1]);
+        string[] keyValue = keyValueString.Split(new[] { '=' }, 2);
+        sectionValues.Add(keyValue[0], keyValue[1]);
       }
 
       return sectionValues;

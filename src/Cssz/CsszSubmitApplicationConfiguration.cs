@@ -33,10 +33,10 @@ namespace WelreNex.Government.Sender.Cssz
             SubmitRequest.Email = SenderHelper.GetStringValue(configuration, Const.EMAIL);
             SubmitRequest.CsszCertificateFileName = SenderHelper.GetStringValue(configuration, Const.CSSZ_CERTIFICATE_FILE_NAME);
             SubmitRequest.SignCertificateThumbprint = SenderHelper.GetStringValue(configuration, Const.SIGN_CERTIFICATE);
-            var tlWin1250 = EncodingHelper.IsXmlWin1250(SubmitRequest.XmlDocument);
-            SubmitRequest.TemplateProvider = new FileSystemTemplateProvider(tlWin1250)
+            var isWin1250 = EncodingHelper.IsXmlWin1250(SubmitRequest.XmlDocument);
+            SubmitRequest.TemplateProvider = new FileSystemTemplateProvider(isWin1250)
             {
-                CsszMessaegeTemplateName = SenderHelper.GetStringValue(configuration, Const.CSSZ_MESSAGE_ENVELOPE),
+                CsszMessageTemplateName = SenderHelper.GetStringValue(configuration, Const.CSSZ_MESSAGE_ENVELOPE),
                 GovTalkMessageWin1250TemplateName = SenderHelper.GetStringValue(configuration, Const.GOV_TALK_MESSAGE_ENVELOPE_WIN1250),
                 GovTalkMessageUtf8TemplateName = SenderHelper.GetStringValue(configuration, Const.GOV_TALK_MESSAGE_ENVELOPE_UTF8)
             };

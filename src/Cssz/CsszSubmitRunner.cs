@@ -17,10 +17,10 @@ namespace WelreNex.Government.Sender.Cssz
             var errors = new List<string>();
 
             var validator = new CsszRequestValidator();
-            var questionMarks = validator.ValidateSubmitRequest(m_configuration.SubmitRequest);
-            foreach (var questionMark in questionMarks.Keys)
+            var validationErrors = validator.ValidateSubmitRequest(m_configuration.SubmitRequest);
+            foreach (var key in validationErrors.Keys)
             {
-                errors.Add($"{questionMark}: {questionMarks[questionMark]}");
+                errors.Add($"{key}: {validationErrors[key]}");
             }
 
             return errors;

@@ -17,7 +17,7 @@ namespace WelreNex.Government.Sender.Isir
         .AppendLine($"{itemName}.Rocnik={data.Rocnik}")
         .AppendLine(itemName + ".OrganizationName="+ data.OrganizationName)
         .AppendLine($"{itemName}.DateOfBirth={data.DateOfBirth}")
-        .AppendLine($"{itemName}.IsDateOfBirthSpecified={data.IsDateOfBirtSpecified}")
+        .AppendLine($"{itemName}.IsDateOfBirthSpecified={data.IsDateOfBirthSpecified}")
         .AppendLine(itemName + ".TitleBefore="+ data.TitleBefore)
         .AppendLine(itemName + ".TitleAfter="+ data.TitleAfter)
         .AppendLine(itemName + ".FirstName="+ data.FirstName)

@@ -5,7 +5,7 @@ using WelreNex.Gov.Isir;
 
 namespace WelreNex.Government.Sender.Isir
 {
-    internal class IsirFindOutpuFilesContentBuilder
+    internal class IsirFindOutputFilesContentBuilder
     {
         private readonly IsirFindResponse m_isirResponse;
         private readonly string m_title;
@@ -13,7 +13,7 @@ namespace WelreNex.Government.Sender.Isir
         private readonly List<OutputFileInfo> m_outputFiles;
         private readonly StringBuilder m_mainOutputFileContent;
 
-        private IsirFindOutpuFilesContentBuilder(IsirFindResponse isirResponse, string title, string outputFileName)
+        private IsirFindOutputFilesContentBuilder(IsirFindResponse isirResponse, string title, string outputFileName)
         {
             m_outputFiles = new List<OutputFileInfo>();
             m_mainOutputFileContent = new StringBuilder();
@@ -24,7 +24,7 @@ namespace WelreNex.Government.Sender.Isir
 
         public static IEnumerable<OutputFileInfo> Build(IsirFindResponse isirResponse, string title, string outputFileName)
         {
-            var builder = new IsirFindOutpuFilesContentBuilder(isirResponse, title, outputFileName);
+            var builder = new IsirFindOutputFilesContentBuilder(isirResponse, title, outputFileName);
 
             return builder.Build();
         }

@@ -26,7 +26,7 @@ namespace WelreNex.Government.Sender.Isir
       IsirService service = new IsirService();
       IsirFindResponse response = service.Find(m_configuration.FindRequest);
 
-      return IsirFindOutpuFilesContentBuilder.Build(response, "IsirFindResult", m_configuration.OutputFileName);
+      return IsirFindOutputFilesContentBuilder.Build(response, "IsirFindResult", m_configuration.OutputFileName);
     }
     
     #endregion

@@ -43,8 +43,8 @@ namespace WelreNex.Government.Sender.UnreliablePayer
       int numbersCount = configuration.GetIntValue("VatNumbersCount", 0);
       for (int i = 0; i < numbersCount; i++)
       {
-        string vatNumber = "VatNumber" + "." + i;
-        m_vatNumbers.Add(configuration.GetStringValue(vatNumber));
+        string key = "VatNumber." + i;
+        m_vatNumbers.Add(configuration.GetStringValue(key));
       }
     }
 

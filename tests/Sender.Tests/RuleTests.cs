@@ -40,7 +40,7 @@ namespace Sender.Tests
       request.VariableSymbol = " ";
       request.CsszCertificateFileName = "chybi.cer";
       request.SignCertificateThumbprint = "0000000000000000000000000000000000000000";
-      request.TemplateProvider.CsszMessaegeTemplateName = "chybi.xml";
+      request.TemplateProvider.CsszMessageTemplateName = "chybi.xml";
       var errors = validator.ValidateSubmitRequest(request);
 
       Assert.Equal(new[] { "CsszCertificateFileName", "SignCertificateThumbprint", "TemplateProvider", "VariableSymbol" }, new System.Collections.Generic.SortedSet<string>(errors.Keys));

@@ -20,7 +20,7 @@ namespace WelreNex.Gov.Cssz
 
     #region Public properties
 
-    public string CsszMessaegeTemplateName { get; set; }
+    public string CsszMessageTemplateName { get; set; }
 
     public string GovTalkMessageWin1250TemplateName { get; set; }
 
@@ -31,7 +31,7 @@ namespace WelreNex.Gov.Cssz
     /// </summary>
     public Encoding Encoding => m_isWin1250 ? Encoding.GetEncoding("windows-1250") : new UTF8Encoding(false);
 
-    public string CsszMessageTemplateFileName => GetFileName(CsszMessaegeTemplateName, "CsszMessage.xml");
+    public string CsszMessageTemplateFileName => GetFileName(CsszMessageTemplateName, "CsszMessage.xml");
 
     public string GovTalkMessageTemplateFileName => m_isWin1250
       ? GetFileName(GovTalkMessageWin1250TemplateName, "GovTalkMessageWin1250.xml")

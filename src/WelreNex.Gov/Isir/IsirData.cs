@@ -49,7 +49,7 @@ namespace WelreNex.Gov.Isir
     public int Rocnik { get; set; }
     public string OrganizationName { get; set; }
     public DateTime DateOfBirth { get; set; }
-    public bool IsDateOfBirtSpecified { get; set; }
+    public bool IsDateOfBirthSpecified { get; set; }
     public string TitleBefore { get; set; }
     public string TitleAfter { get; set; }
     public string FirstName { get; set; }

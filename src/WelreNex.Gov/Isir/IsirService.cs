@@ -101,7 +101,7 @@ namespace WelreNex.Gov.Isir
         Rocnik = (int?)data.Element("rocnik") ?? 0,
         OrganizationName = (string)data.Element("nazevOrganizace"),
         DateOfBirth = dateOfBirth ?? default(DateTime),
-        IsDateOfBirtSpecified = dateOfBirth.HasValue,
+        IsDateOfBirthSpecified = dateOfBirth.HasValue,
         TitleBefore = (string)data.Element("titulPred"),
         TitleAfter = (string)data.Element("titulZa"),
         FirstName = (string)data.Element("jmeno"),
