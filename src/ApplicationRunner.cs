@@ -74,24 +74,19 @@ namespace WelreNex.Government.Sender
           return new EpoStateRunner((EpoStateApplicationConfiguration)m_configuration);          
 
         case "EpoOfflineState":
-          EpoOfflineStateApplicationConfiguration epoState = (EpoOfflineStateApplicationConfiguration)m_configuration;
-          return new EpoOfflineStateRunner(epoState);
+          return new EpoOfflineStateRunner((EpoOfflineStateApplicationConfiguration)m_configuration);
 
         case "UnreliablePayerStatus":
-          UnreliablePayerStatusApplicationConfiguration unreliablePayerStatusConfiguration = (UnreliablePayerStatusApplicationConfiguration)m_configuration;
-          return new UnreliablePayerStatusRunner(unreliablePayerStatusConfiguration);
+          return new UnreliablePayerStatusRunner((UnreliablePayerStatusApplicationConfiguration)m_configuration);
 
         case "UnreliablePayerList":
-          UnreliablePayerListApplicationConfiguration unreliablePayerListConfiguration = (UnreliablePayerListApplicationConfiguration)m_configuration;
-          return new UnreliablePayerListRunner(unreliablePayerListConfiguration);
+          return new UnreliablePayerListRunner((UnreliablePayerListApplicationConfiguration)m_configuration);
 
         case "IsirFind":
-          IsirFindApplicationConfiguration isirFindConfiguration = (IsirFindApplicationConfiguration)m_configuration;
-          return new IsirFindRunner(isirFindConfiguration);
+          return new IsirFindRunner((IsirFindApplicationConfiguration)m_configuration);
 
         case "IsirMultipleFind":
-          IsirMultipleFindApplicationConfiguration isirMultipleFindConfiguration = (IsirMultipleFindApplicationConfiguration)m_configuration;
-          return new IsirMultipleFindRunner(isirMultipleFindConfiguration);
+          return new IsirMultipleFindRunner((IsirMultipleFindApplicationConfiguration)m_configuration);
       }
 
       return null;

@@ -53,7 +53,7 @@ namespace WelreNex.Government.Sender
       string buffer = new String(' ', 65535);
 
       GetPrivateProfileSection(section, buffer, 65536, m_fileName);
-      List<string> strBuffer = new List<string>(buffer.Split((char)0));
+      List<string> strBuffer = new List<string>(buffer.Split('\0'));
       strBuffer.RemoveRange(strBuffer.Count - 2, 2);
 
       return strBuffer;

@@ -36,7 +36,7 @@ namespace WelreNex.Government.Sender
 
     private bool IsByteContent => ByteContent != null;
 
-    public Encoding Encoding { private get; set; } = Encoding.GetEncoding(852);
+    public Encoding Encoding { private get; set; } = Encoding.GetEncoding(Const.LATIN2_CODEPAGE);
 
     #endregion
 

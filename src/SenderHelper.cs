@@ -139,8 +139,7 @@ namespace WelreNex.Government.Sender
         DateTime dateTimeValue;
         if (DateTime.TryParse(currentValue, out dateTimeValue))
         {
-          DateTime result = new DateTime(dateTimeValue.Year, dateTimeValue.Month, dateTimeValue.Day, dateTimeValue.Hour, dateTimeValue.Minute, dateTimeValue.Second, DateTimeKind.Local);
-          return result;
+          return new DateTime(dateTimeValue.Year, dateTimeValue.Month, dateTimeValue.Day, dateTimeValue.Hour, dateTimeValue.Minute, dateTimeValue.Second, DateTimeKind.Local);
         }
       }
 
@@ -170,14 +169,12 @@ namespace WelreNex.Government.Sender
       {
         string firstLine = reader.ReadLine();
         
-        bool isUtf8 = EncodingHelper.IsXmlUtf8(firstLine);
-        if (isUtf8)
+        if (EncodingHelper.IsXmlUtf8(firstLine))
         {
           return Encoding.UTF8;
         }
 
-        bool isWin1250 = EncodingHelper.IsXmlWin1250(firstLine);
-        if (isWin1250)
+        if (EncodingHelper.IsXmlWin1250(firstLine))
         {
           return Encoding.GetEncoding("windows-1250");
         }

@@ -48,14 +48,12 @@ namespace WelreNex.Government.Sender.Cssz
 
         private void FillStateDetailShort()
         {
-            var result = new OutputFileInfo("ST_SHORT.MSG", m_csszResponse.StateDetailShort);
-            m_outputFiles.Add(result);
+            m_outputFiles.Add(new OutputFileInfo("ST_SHORT.MSG", m_csszResponse.StateDetailShort));
         }
 
         private void FillStateDetailFull()
         {
-            var result = new OutputFileInfo("ST_FULL.MSG", m_csszResponse.StateDetailFull);
-            m_outputFiles.Add(result);
+            m_outputFiles.Add(new OutputFileInfo("ST_FULL.MSG", m_csszResponse.StateDetailFull));
         }
 
         private void FillXmlDocumentInfo()

@@ -35,9 +35,7 @@ namespace WelreNex.Government.Sender.Epo
             var service = new EpoService(m_configuration.IsTestEnvironment);
             var result = service.OfflineState(m_configuration.Request);
 
-            var outputFilesContent = EpoOutputFilesContentBuilder.Build(result, "EpoOfflineStateResponse", m_configuration.OutputFileName);
-
-            return outputFilesContent;
+            return EpoOutputFilesContentBuilder.Build(result, "EpoOfflineStateResponse", m_configuration.OutputFileName);
         }
 
         #endregion

@@ -96,14 +96,12 @@ namespace WelreNex.Government.Sender.Epo
 
         private void FillStateDetailShort()
         {
-            var result = new OutputFileInfo("ST_SHORT.MSG", m_response.StateDetailShort);
-            m_outputFiles.Add(result);
+            m_outputFiles.Add(new OutputFileInfo("ST_SHORT.MSG", m_response.StateDetailShort));
         }
 
         private void FillStateDetailFull()
         {
-            var result = new OutputFileInfo("ST_FULL.MSG", m_response.StateDetailFull);
-            m_outputFiles.Add(result);
+            m_outputFiles.Add(new OutputFileInfo("ST_FULL.MSG", m_response.StateDetailFull));
         }
 
         private void FillPkcs7Info()
@@ -114,8 +112,7 @@ namespace WelreNex.Government.Sender.Epo
             }
 
             var pkcs7FileName = SenderHelper.BuildPkcs7FileName(m_outputFileName);
-            var pkcs7File = new OutputFileInfo(pkcs7FileName, m_response.Pkcs7Data);
-            m_outputFiles.Add(pkcs7File);
+            m_outputFiles.Add(new OutputFileInfo(pkcs7FileName, m_response.Pkcs7Data));
             m_mainFileContentBuilder.AppendLine("P7SFile=" + pkcs7FileName);
         }
     }

@@ -35,9 +35,7 @@ namespace WelreNex.Government.Sender.Epo
             var service = new EpoService(m_configuration.IsTestEnvironment);
             var result = service.Submit(m_configuration.SubmitRequest);
 
-            var outputFilesContent = EpoOutputFilesContentBuilder.Build(result, "EpoSubmitResult", m_configuration.OutputFileName);
-
-            return outputFilesContent;
+            return EpoOutputFilesContentBuilder.Build(result, "EpoSubmitResult", m_configuration.OutputFileName);
         }
 
         #endregion
